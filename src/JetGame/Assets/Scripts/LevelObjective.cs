@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class LevelObjective : MonoBehaviour
+{
+    private void OnDisable()
+    {
+        FindObjectOfType<LevelObjectiveManager>().OnObjectiveDestroyed(this);
+    }
+}
