@@ -19,7 +19,7 @@ public enum EnemyType
 
 public enum FadeType
 {
-    Both,
+    InOut,
     None,
     In,
     Out
