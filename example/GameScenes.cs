@@ -78,9 +78,12 @@ public static partial class GameScenes
         return Add<Pooler>(Make(name), "prefab", prefab, "initialPoolSize", size);
     }
 
+    private static InputActionAsset actions;
+
+    // The game's one input actions asset, shared by every load of the Level as the project's asset would be.
     public static InputActionAsset LoadActions()
     {
-        return InputActionAsset.FromJson(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Controls.inputactions")));
+        return actions ??= InputActionAsset.FromJson(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Controls.inputactions")));
     }
 
     private static void BuildLevel()

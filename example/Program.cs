@@ -12,6 +12,7 @@ public static class Program
     public static void Main()
     {
         GameScenes.Register();
+        Run("mouse " + Screen.width / 2 + " " + Screen.height / 2);
         Host.LoadScene("Level");
         Console.WriteLine("Commands: frames N | key NAME 0|1 | mouse X Y | button NAME 0|1 | ui NAME VALUE | click NAME");
         string line;

@@ -315,18 +315,14 @@ namespace UnityEngine.InputSystem
             }
         }
 
-        internal static Gamepad AddGamepad()
+        internal static void AddGamepad()
         {
-            Gamepad pad = new Gamepad();
-            Gamepad.list.Add(pad);
-            return pad;
+            Gamepad.list.Add(new Gamepad());
         }
 
-        internal static Joystick AddJoystick()
+        internal static void AddJoystick()
         {
-            Joystick stick = new Joystick();
-            Joystick.list.Add(stick);
-            return stick;
+            Joystick.list.Add(new Joystick());
         }
 
         internal static void Reset()

@@ -142,9 +142,12 @@ namespace UnityEngine
                 {
                     n.Add((sign * (q.x * Vector3.Cross(c1, c2) + q.y * Vector3.Cross(c2, c0) + q.z * Vector3.Cross(c0, c1))).normalized);
                 }
-                foreach (int i in ci.mesh.tris)
+                int[] src = ci.mesh.tris;
+                for (int k = 0; k + 2 < src.Length; k += 3)
                 {
-                    t.Add(i + offset);
+                    t.Add(src[k] + offset);
+                    t.Add(src[sign < 0 ? k + 2 : k + 1] + offset);
+                    t.Add(src[sign < 0 ? k + 1 : k + 2] + offset);
                 }
             }
             if (indexFormat == IndexFormat.UInt16 && v.Count > 65536)

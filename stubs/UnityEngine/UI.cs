@@ -124,7 +124,7 @@ namespace UnityEngine.UI
 
         private void Set(float v)
         {
-            v = Mathf.Clamp(v, min, max);
+            v = Mathf.Clamp(v, min, Mathf.Max(min, max));
             if (whole)
             {
                 v = Mathf.Round(v);

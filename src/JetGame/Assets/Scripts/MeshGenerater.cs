@@ -4,7 +4,31 @@ public static class MeshGenerator
 {
     public static Mesh Cube()
     {
-        return null;    
+        Mesh mesh = new Mesh();
+        List<Vector3> points = new List<Vector3>();
+
+        //Calculate points: the eight corners of a unit cube around the origin
+        for (int i = 0; i < 8; i++)
+        {
+            points.Add(new Vector3((i & 1) - 0.5f, ((i >> 1) & 1) - 0.5f, ((i >> 2) & 1) - 0.5f));
+        }
+
+        mesh.vertices = points.ToArray();
+
+        //two tris for each face: back, front, left, right, bottom, top
+        int[] indecies =
+        {
+            0, 2, 3, 0, 3, 1,
+            4, 5, 7, 4, 7, 6,
+            0, 4, 6, 0, 6, 2,
+            1, 3, 7, 1, 7, 5,
+            0, 1, 5, 0, 5, 4,
+            2, 6, 7, 2, 7, 3
+        };
+
+        mesh.triangles = indecies;
+        mesh.RecalculateNormals();
+        return mesh;
     }
 
     public static Mesh Cylinder(float radius, float length, int subdivisions)
