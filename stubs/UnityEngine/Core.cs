@@ -603,7 +603,8 @@ namespace UnityEngine
             catch (TargetInvocationException e)
             {
                 errorCount++;
-                Console.Error.WriteLine("Exception in " + c.GetType().Name + "." + name + ": " + e.InnerException);
+                Exception inner = e.InnerException;
+                Console.Error.WriteLine("Exception in " + c.GetType().Name + "." + name + ": " + inner.GetType().Name + ": " + inner.Message + " " + inner.StackTrace?.Split('\n')[0].Trim());
             }
         }
 
