@@ -181,12 +181,6 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public Material material { get; set; }
-
-        public Material sharedMaterial
-        {
-            get => material;
-            set => material = value;
-        }
     }
 
     public class MeshRenderer : Renderer
@@ -235,7 +229,6 @@ namespace UnityEngine
             points[index] = position;
         }
 
-        public Vector3 GetPosition(int index) => points[index];
     }
 
     public class ParticleSystem : Component

@@ -121,6 +121,5 @@ namespace UnityEngine.SceneManagement
 
     public class AsyncOperation
     {
-        public bool isDone => true;
     }
 }
