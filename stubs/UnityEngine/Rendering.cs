@@ -229,6 +229,7 @@ namespace UnityEngine
             points[index] = position;
         }
 
+        public Vector3 GetPosition(int index) => points[index];
     }
 
     public class ParticleSystem : Component
