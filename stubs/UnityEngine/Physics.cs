@@ -58,7 +58,9 @@ namespace UnityEngine
             hitInfo = default;
             float length = direction.magnitude;
             if (length < 1e-12f)
+            {
                 return false;
+            }
             Vector3 dir = direction / length;
             bool found = false;
             foreach (Collider c in Query(layerMask, queryTriggerInteraction))
@@ -78,14 +80,18 @@ namespace UnityEngine
             hitInfo = default;
             float length = direction.magnitude;
             if (length < 1e-12f)
+            {
                 return false;
+            }
             Vector3 dir = direction / length, pad = new Vector3(radius, radius, radius);
             bool found = false;
             foreach (Collider c in Query(layerMask, queryTriggerInteraction))
             {
                 float limit = found ? hitInfo.distance : maxDistance;
                 if (!c.Box(out Vector3 min, out Vector3 max) || !Slab(origin, dir, min - pad, max + pad, limit, out float t0, out float t1) || c.Touch(origin, radius, out _, out _))
+                {
                     continue;
+                }
                 float step = Math.Max(Math.Max(radius * 0.25f, 0.01f), (t1 - t0) / 10000f), lo = 0f;
                 for (float s = t0; ; s += step)
                 {
@@ -96,9 +102,13 @@ namespace UnityEngine
                         {
                             float mid = (lo + hi) * 0.5f;
                             if (c.Touch(origin + dir * mid, radius, out _, out _))
+                            {
                                 hi = mid;
+                            }
                             else
+                            {
                                 lo = mid;
+                            }
                         }
                         c.Touch(origin + dir * hi, radius, out Vector3 point, out Vector3 normal);
                         hitInfo = new RaycastHit { point = point, normal = normal, distance = hi, collider = c };
@@ -106,7 +116,9 @@ namespace UnityEngine
                         break;
                     }
                     if (hi >= t1)
+                    {
                         break;
+                    }
                     lo = hi;
                 }
             }
@@ -123,11 +135,15 @@ namespace UnityEngine
             foreach (GameObject go in Engine.SceneObjects())
             {
                 if (!go.activeInHierarchy)
+                {
                     continue;
+                }
                 foreach (Component c in go.components)
                 {
                     if (c is Rigidbody body)
+                    {
                         body.Integrate(dt);
+                    }
                 }
             }
             List<Collider> all = new List<Collider>(Query(-1, QueryTriggerInteraction.Collide));
@@ -149,13 +165,19 @@ namespace UnityEngine
                     Collider a = all[i], b = all[j];
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!shaped[i] || !shaped[j] || a.gameObject == b.gameObject || (bodies[i] != null && bodies[i] == bodies[j]))
+                    {
                         continue;
+                    }
                     if ((!trigger && bodies[i] == null && bodies[j] == null) || !Overlap(mins[i], maxs[i], mins[j], maxs[j]) || !Overlap(a, b))
+                    {
                         continue;
+                    }
                     now.Add((a, b));
                     bool enter = !pairs.Contains((a, b));
                     if (trigger || enter)
+                    {
                         events.Add((i, j, enter));
+                    }
                 }
             }
             pairs.Clear();
@@ -186,10 +208,14 @@ namespace UnityEngine
         static void Send(Collider self, Rigidbody body, string message, object argument)
         {
             if (self == null)
+            {
                 return;
+            }
             Engine.Send(self.gameObject, message, argument);
             if (body != null && body.gameObject != self.gameObject)
+            {
                 Engine.Send(body.gameObject, message, argument);
+            }
         }
 
         static IEnumerable<Collider> Query(int layerMask, QueryTriggerInteraction query)
@@ -197,11 +223,15 @@ namespace UnityEngine
             foreach (GameObject go in Engine.SceneObjects())
             {
                 if (!go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0)
+                {
                     continue;
+                }
                 foreach (Component c in go.components)
                 {
                     if (c is Collider collider && collider.enabled && !(collider.isTrigger && query == QueryTriggerInteraction.Ignore))
+                    {
                         yield return collider;
+                    }
                 }
             }
         }
@@ -209,13 +239,21 @@ namespace UnityEngine
         static bool Overlap(Collider a, Collider b)
         {
             if (a is SphereCollider sa)
+            {
                 return b.Touch(sa.WorldCenter, sa.WorldRadius, out _, out _);
+            }
             if (b is SphereCollider sb)
+            {
                 return a.Touch(sb.WorldCenter, sb.WorldRadius, out _, out _);
+            }
             if (a is TerrainCollider ta)
+            {
                 return b is MeshCollider mb && ta.Below(mb);
+            }
             if (b is TerrainCollider tb)
+            {
                 return a is MeshCollider ma && tb.Below(ma);
+            }
             return true;
         }
 
@@ -234,14 +272,18 @@ namespace UnityEngine
                 if (Math.Abs(d) < 1e-9f)
                 {
                     if (o < lo || o > hi)
+                    {
                         return false;
+                    }
                     continue;
                 }
                 float a = (lo - o) / d, b = (hi - o) / d;
                 t0 = Math.Max(t0, Math.Min(a, b));
                 t1 = Math.Min(t1, Math.Max(a, b));
                 if (t0 > t1)
+                {
                     return false;
+                }
             }
             return true;
         }
@@ -325,14 +367,18 @@ namespace UnityEngine
         {
             Vector3[] local = sharedMesh.vertices, world = new Vector3[local.Length];
             for (int i = 0; i < local.Length; i++)
+            {
                 world[i] = transform.TransformPoint(local[i]);
+            }
             return world;
         }
 
         public override Vector3 ClosestPoint(Vector3 position)
         {
             if (sharedMesh == null)
+            {
                 return position;
+            }
             Vector3 q = Nearest(position, out bool inside, out _);
             return inside ? position : q;
         }
@@ -357,7 +403,9 @@ namespace UnityEngine
                     face = n.normalized;
                 }
                 if (Vector3.Dot(p - a, n) > 0f)
+                {
                     inside = false;
+                }
             }
             return best;
         }
@@ -367,22 +415,34 @@ namespace UnityEngine
             Vector3 ab = b - a, ac = c - a, ap = p - a, bp = p - b, cp = p - c;
             float d1 = Vector3.Dot(ab, ap), d2 = Vector3.Dot(ac, ap);
             if (d1 <= 0f && d2 <= 0f)
+            {
                 return a;
+            }
             float d3 = Vector3.Dot(ab, bp), d4 = Vector3.Dot(ac, bp);
             if (d3 >= 0f && d4 <= d3)
+            {
                 return b;
+            }
             float vc = d1 * d4 - d3 * d2;
             if (vc <= 0f && d1 >= 0f && d3 <= 0f)
+            {
                 return a + ab * (d1 / (d1 - d3));
+            }
             float d5 = Vector3.Dot(ab, cp), d6 = Vector3.Dot(ac, cp);
             if (d6 >= 0f && d5 <= d6)
+            {
                 return c;
+            }
             float vb = d5 * d2 - d1 * d6;
             if (vb <= 0f && d2 >= 0f && d6 <= 0f)
+            {
                 return a + ac * (d2 / (d2 - d6));
+            }
             float va = d3 * d6 - d5 * d4;
             if (va <= 0f && d4 - d3 >= 0f && d5 - d6 >= 0f)
+            {
                 return b + (c - b) * ((d4 - d3) / (d4 - d3 + d5 - d6));
+            }
             float den = 1f / (va + vb + vc);
             return a + ab * (vb * den) + ac * (vc * den);
         }
@@ -392,7 +452,9 @@ namespace UnityEngine
             min = max = Vector3.zero;
             Vector3[] w = sharedMesh == null ? new Vector3[0] : World();
             if (w.Length == 0)
+            {
                 return false;
+            }
             min = max = w[0];
             foreach (Vector3 v in w)
             {
@@ -414,11 +476,15 @@ namespace UnityEngine
                 Vector3 a = w[tri[i]], e1 = w[tri[i + 1]] - a, e2 = w[tri[i + 2]] - a, p = Vector3.Cross(dir, e2);
                 float det = Vector3.Dot(e1, p);
                 if (det <= 1e-12f)
+                {
                     continue;
+                }
                 Vector3 s = origin - a, q = Vector3.Cross(s, e1);
                 float u = Vector3.Dot(s, p) / det, v = Vector3.Dot(dir, q) / det, t = Vector3.Dot(e2, q) / det;
                 if (u < 0f || v < 0f || u + v > 1f || t < 0f || t > distance)
+                {
                     continue;
+                }
                 distance = t;
                 normal = Vector3.Cross(e1, e2).normalized;
                 hit = true;
@@ -432,7 +498,9 @@ namespace UnityEngine
             Vector3 v = center - point;
             float d = v.magnitude;
             if (d > 1e-6f && !inside)
+            {
                 normal = v / d;
+            }
             return inside || d <= radius;
         }
     }
@@ -444,7 +512,9 @@ namespace UnityEngine
         public override Vector3 ClosestPoint(Vector3 position)
         {
             if (!Box(out Vector3 min, out Vector3 max))
+            {
                 return position;
+            }
             float x = Math.Clamp(position.x, min.x, max.x), z = Math.Clamp(position.z, min.z, max.z);
             return new Vector3(x, terrain.WorldHeight(x, z), z);
         }
@@ -454,7 +524,9 @@ namespace UnityEngine
             Terrain t = terrain;
             min = max = Vector3.zero;
             if (t == null || t.terrainData == null)
+            {
                 return false;
+            }
             min = t.transform.position - new Vector3(0f, 1f, 0f);
             max = t.transform.position + t.terrainData.size + new Vector3(0f, 1f, 0f);
             return true;
@@ -466,13 +538,17 @@ namespace UnityEngine
             normal = Vector3.up;
             Terrain t = terrain;
             if (!Box(out Vector3 min, out Vector3 max) || !Physics.Slab(origin, dir, min, max, maxDistance, out float t0, out float t1))
+            {
                 return false;
+            }
             float level(float s) => origin.y + dir.y * s - t.WorldHeight(origin.x + dir.x * s, origin.z + dir.z * s);
             float flat = (float)Math.Sqrt(dir.x * dir.x + dir.z * dir.z);
             float step = Math.Max(Math.Max(flat > 1e-6f ? t.terrainData.Cell * 0.5f / flat : t1 - t0, (t1 - t0) / 100000f), 1e-4f);
             float lo = t0;
             if (level(t0) <= 0f)
+            {
                 return false;
+            }
             for (float s = t0 + step; ; s += step)
             {
                 float hi = Math.Min(s, t1);
@@ -482,16 +558,22 @@ namespace UnityEngine
                     {
                         float mid = (lo + hi) * 0.5f;
                         if (level(mid) <= 0f)
+                        {
                             hi = mid;
+                        }
                         else
+                        {
                             lo = mid;
+                        }
                     }
                     distance = hi;
                     normal = t.Normal(origin.x + dir.x * hi, origin.z + dir.z * hi);
                     return true;
                 }
                 if (hi >= t1)
+                {
                     return false;
+                }
                 lo = hi;
             }
         }
@@ -501,7 +583,9 @@ namespace UnityEngine
             point = center;
             normal = Vector3.up;
             if (!Box(out Vector3 min, out Vector3 max) || center.x < min.x || center.x > max.x || center.z < min.z || center.z > max.z)
+            {
                 return false;
+            }
             Terrain t = terrain;
             normal = t.Normal(center.x, center.z);
             float d = (center.y - t.WorldHeight(center.x, center.z)) * normal.y;
@@ -515,7 +599,9 @@ namespace UnityEngine
             foreach (Vector3 v in mesh.World())
             {
                 if (v.x >= min.x && v.x <= max.x && v.z >= min.z && v.z <= max.z && v.y <= terrain.WorldHeight(v.x, v.z))
+                {
                     return true;
+                }
             }
             return false;
         }
@@ -532,7 +618,9 @@ namespace UnityEngine
         {
             float[,] h = heights;
             if (h == null || h.Length == 0)
+            {
                 return 0f;
+            }
             int rows = h.GetLength(0), cols = h.GetLength(1);
             float fx = Math.Clamp(u, 0f, 1f) * (cols - 1), fz = Math.Clamp(v, 0f, 1f) * (rows - 1);
             int x0 = (int)fx, z0 = (int)fz, x1 = Math.Min(x0 + 1, cols - 1), z1 = Math.Min(z0 + 1, rows - 1);
@@ -596,13 +684,21 @@ namespace UnityEngine
         void Add(ref Vector3 perSecond, ref Vector3 atOnce, Vector3 value, ForceMode mode)
         {
             if (mode == ForceMode.Force)
+            {
                 perSecond += value / mass;
+            }
             else if (mode == ForceMode.Acceleration)
+            {
                 perSecond += value;
+            }
             else if (mode == ForceMode.Impulse)
+            {
                 atOnce += value / mass;
+            }
             else
+            {
                 atOnce += value;
+            }
         }
 
         internal void Integrate(float dt)
@@ -614,7 +710,9 @@ namespace UnityEngine
                 transform.position += velocity * dt;
                 float w = angularVelocity.magnitude;
                 if (w > 0f)
+                {
                     transform.rotation = Quaternion.AngleAxis(w * dt * 180f / (float)Math.PI, angularVelocity / w) * transform.rotation;
+                }
             }
             force = impulse = torque = angularImpulse = Vector3.zero;
         }
