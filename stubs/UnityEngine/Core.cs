@@ -585,13 +585,14 @@ namespace UnityEngine
         internal static void Call(Component c, string name, params object[] args)
         {
             MethodInfo m = Method(c.GetType(), name);
-            if (m == null || c.destroyed || m.GetParameters().Length > args.Length)
+            int count = m == null ? 0 : m.GetParameters().Length;
+            if (m == null || c.destroyed || count > args.Length)
             {
                 return;
             }
             try
             {
-                m.Invoke(c, args.Take(m.GetParameters().Length).ToArray());
+                m.Invoke(c, count == args.Length ? args : args.Take(count).ToArray());
             }
             catch (TargetInvocationException e)
             {
