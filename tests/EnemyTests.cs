@@ -228,7 +228,7 @@ public class EnemyTests
         Assert.True(Vector3.Angle(Vector3.forward, hitter.transform.forward) < 10f);
         Host.Frames(120);
         Assert.False(hitter.gameObject.activeSelf);
-        Assert.True(misser.gameObject.activeSelf && misser.transform.position.z > 42f);
+        Assert.True(misser.gameObject.activeSelf && Vector3.Distance(misser.transform.position, V(0, 20, 35)) < 6.1f);
         Host.Frames(40);
         Assert.False(misser.gameObject.activeSelf);
         Assert.Equal(0, Host.ErrorCount);

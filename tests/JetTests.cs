@@ -74,6 +74,9 @@ public class JetTests
         Assert.True(trail.GetFloat("Size") < 0.01f);
         Assert.True(engine.volume < 0.01f);
         Assert.InRange(engine.pitch, 0.5f, 0.55f);
+        Host.Frames(300);
+        Assert.InRange(jet.transform.position.y, 1f, 1.01f);
+        Assert.InRange(jet.Velocity.y, -0.2f, 0f);
 
         Game.Press("r");
         Game.Press("r");
@@ -283,6 +286,7 @@ public class JetTests
         Named("Target").transform.position = new Vector3(0, 100, 40);
         Host.Frames(60);
         Assert.InRange(jet.ShieldHealth, 66f, 71f);
+        Assert.InRange(jet.transform.position.z, 28.9f, 29.01f);
         Assert.Equal(0, Host.ErrorCount);
     }
 

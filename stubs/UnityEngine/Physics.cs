@@ -46,6 +46,7 @@ namespace UnityEngine
     public static class Physics
     {
         const int DefaultMask = ~(1 << 2);
+        const float ContactOffset = 0.01f;
         static readonly HashSet<(Collider, Collider)> pairs = new HashSet<(Collider, Collider)>();
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultMask, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
@@ -157,53 +158,71 @@ namespace UnityEngine
                 bodies[i] = all[i].GetComponentInParent<Rigidbody>();
             }
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
-            List<(int, int, bool)> events = new List<(int, int, bool)>();
+            List<(int, int, bool, Collision, Collision)> events = new List<(int, int, bool, Collision, Collision)>();
             for (int i = 0; i < count; i++)
             {
                 for (int j = i + 1; j < count; j++)
                 {
                     Collider a = all[i], b = all[j];
-                    bool trigger = a.isTrigger || b.isTrigger;
+                    bool trigger = a.isTrigger || b.isTrigger, movesA = Moves(bodies[i]), movesB = Moves(bodies[j]);
                     if (!shaped[i] || !shaped[j] || a.gameObject == b.gameObject || (bodies[i] != null && bodies[i] == bodies[j]))
                     {
                         continue;
                     }
-                    if ((!trigger && bodies[i] == null && bodies[j] == null) || !Overlap(mins[i], maxs[i], mins[j], maxs[j]) || !Overlap(a, b))
+                    if ((bodies[i] == null && bodies[j] == null) || (!trigger && !movesA && !movesB) || !Overlap(mins[i], maxs[i], mins[j], maxs[j]))
+                    {
+                        continue;
+                    }
+                    bool enter = !pairs.Contains((a, b));
+                    if (!Contact(a, b, enter || trigger ? 0f : ContactOffset, out Vector3 normal, out float depth))
                     {
                         continue;
                     }
                     now.Add((a, b));
-                    bool enter = !pairs.Contains((a, b));
-                    if (trigger || enter)
+                    if (trigger)
                     {
-                        events.Add((i, j, enter));
+                        events.Add((i, j, enter, null, null));
+                        continue;
+                    }
+                    if (enter)
+                    {
+                        Vector3 va = bodies[i] != null ? bodies[i].velocity : Vector3.zero;
+                        Vector3 vb = bodies[j] != null ? bodies[j].velocity : Vector3.zero;
+                        events.Add((i, j, true, new Collision { relativeVelocity = va - vb, gameObject = b.gameObject, collider = b }, new Collision { relativeVelocity = vb - va, gameObject = a.gameObject, collider = a }));
+                    }
+                    float share = movesA && movesB ? 0.5f : 1f;
+                    if (movesA)
+                    {
+                        bodies[i].PushOut(normal, depth * share);
+                    }
+                    if (movesB)
+                    {
+                        bodies[j].PushOut(-normal, depth * share);
                     }
                 }
             }
             pairs.Clear();
             pairs.UnionWith(now);
-            foreach ((int i, int j, bool enter) in events)
+            foreach ((int i, int j, bool enter, Collision ca, Collision cb) in events)
             {
                 Collider a = all[i], b = all[j];
-                if (a.isTrigger || b.isTrigger)
+                if (ca != null)
                 {
-                    if (enter)
-                    {
-                        Send(a, bodies[i], "OnTriggerEnter", b);
-                        Send(b, bodies[j], "OnTriggerEnter", a);
-                    }
-                    Send(a, bodies[i], "OnTriggerStay", b);
-                    Send(b, bodies[j], "OnTriggerStay", a);
+                    Send(a, bodies[i], "OnCollisionEnter", ca);
+                    Send(b, bodies[j], "OnCollisionEnter", cb);
+                    continue;
                 }
-                else
+                if (enter)
                 {
-                    Vector3 va = bodies[i] != null ? bodies[i].velocity : Vector3.zero;
-                    Vector3 vb = bodies[j] != null ? bodies[j].velocity : Vector3.zero;
-                    Send(a, bodies[i], "OnCollisionEnter", new Collision { relativeVelocity = va - vb, gameObject = b.gameObject, collider = b });
-                    Send(b, bodies[j], "OnCollisionEnter", new Collision { relativeVelocity = vb - va, gameObject = a.gameObject, collider = a });
+                    Send(a, bodies[i], "OnTriggerEnter", b);
+                    Send(b, bodies[j], "OnTriggerEnter", a);
                 }
+                Send(a, bodies[i], "OnTriggerStay", b);
+                Send(b, bodies[j], "OnTriggerStay", a);
             }
         }
+
+        static bool Moves(Rigidbody body) => body != null && !body.isKinematic;
 
         static void Send(Collider self, Rigidbody body, string message, object argument)
         {
@@ -236,24 +255,28 @@ namespace UnityEngine
             }
         }
 
-        static bool Overlap(Collider a, Collider b)
+        // Whether two colliders touch (within pad), with the normal along which a leaves b and how deep they overlap.
+        static bool Contact(Collider a, Collider b, float pad, out Vector3 normal, out float depth)
         {
-            if (a is SphereCollider sa)
+            normal = Vector3.up;
+            depth = 0f;
+            if (!(a is SphereCollider) && b is SphereCollider)
             {
-                return b.Touch(sa.WorldCenter, sa.WorldRadius, out _, out _);
+                bool touching = Contact(b, a, pad, out normal, out depth);
+                normal = -normal;
+                return touching;
             }
-            if (b is SphereCollider sb)
+            if (!(a is SphereCollider sphere))
             {
-                return a.Touch(sb.WorldCenter, sb.WorldRadius, out _, out _);
+                return false;
             }
-            if (a is TerrainCollider ta)
+            Vector3 center = sphere.WorldCenter;
+            float radius = sphere.WorldRadius;
+            if (!b.Touch(center, radius + pad, out Vector3 point, out normal))
             {
-                return b is MeshCollider mb && ta.Below(mb);
+                return false;
             }
-            if (b is TerrainCollider tb)
-            {
-                return a is MeshCollider ma && tb.Below(ma);
-            }
+            depth = Math.Max(0f, radius - Vector3.Dot(center - point, normal));
             return true;
         }
 
@@ -291,26 +314,40 @@ namespace UnityEngine
         static float At(Vector3 v, int i) => i == 0 ? v.x : i == 1 ? v.y : v.z;
     }
 
-    public abstract class Collider : Component
+    public class Collider : Component
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
 
-        public abstract Vector3 ClosestPoint(Vector3 position);
+        // A collider without a shape is where it is asked about and is met by nothing.
+        public virtual Vector3 ClosestPoint(Vector3 position) => position;
 
-        internal abstract bool Box(out Vector3 min, out Vector3 max);
+        internal virtual bool Box(out Vector3 min, out Vector3 max)
+        {
+            min = max = Vector3.zero;
+            return false;
+        }
 
-        internal abstract bool Ray(Vector3 origin, Vector3 dir, float maxDistance, out float distance, out Vector3 normal);
+        internal virtual bool Ray(Vector3 origin, Vector3 dir, float maxDistance, out float distance, out Vector3 normal)
+        {
+            distance = 0f;
+            normal = Vector3.zero;
+            return false;
+        }
 
-        internal abstract bool Touch(Vector3 center, float radius, out Vector3 point, out Vector3 normal);
+        internal virtual bool Touch(Vector3 center, float radius, out Vector3 point, out Vector3 normal)
+        {
+            point = center;
+            normal = Vector3.up;
+            return false;
+        }
     }
 
     public class SphereCollider : Collider
     {
         public float radius { get; set; } = 0.5f;
-        public Vector3 center { get; set; }
 
-        internal Vector3 WorldCenter => transform.TransformPoint(center);
+        internal Vector3 WorldCenter => transform.position;
 
         internal float WorldRadius
         {
@@ -358,151 +395,10 @@ namespace UnityEngine
         }
     }
 
+    // Nothing here gives a MeshCollider a shape: src/ only asks whether a collider is one and whether it is convex.
     public class MeshCollider : Collider
     {
-        public Mesh sharedMesh { get; set; }
         public bool convex { get; set; }
-
-        internal Vector3[] World()
-        {
-            Vector3[] local = sharedMesh.vertices, world = new Vector3[local.Length];
-            for (int i = 0; i < local.Length; i++)
-            {
-                world[i] = transform.TransformPoint(local[i]);
-            }
-            return world;
-        }
-
-        public override Vector3 ClosestPoint(Vector3 position)
-        {
-            if (sharedMesh == null)
-            {
-                return position;
-            }
-            Vector3 q = Nearest(position, out bool inside, out _);
-            return inside ? position : q;
-        }
-
-        Vector3 Nearest(Vector3 p, out bool inside, out Vector3 face)
-        {
-            Vector3[] w = World();
-            int[] tri = sharedMesh.triangles;
-            Vector3 best = p;
-            float bestSq = float.PositiveInfinity;
-            face = Vector3.up;
-            inside = convex && tri.Length >= 3;
-            for (int i = 0; i + 2 < tri.Length; i += 3)
-            {
-                Vector3 a = w[tri[i]], b = w[tri[i + 1]], c = w[tri[i + 2]], n = Vector3.Cross(b - a, c - a);
-                Vector3 q = OnTriangle(p, a, b, c);
-                float sq = (q - p).sqrMagnitude;
-                if (sq < bestSq)
-                {
-                    bestSq = sq;
-                    best = q;
-                    face = n.normalized;
-                }
-                if (Vector3.Dot(p - a, n) > 0f)
-                {
-                    inside = false;
-                }
-            }
-            return best;
-        }
-
-        static Vector3 OnTriangle(Vector3 p, Vector3 a, Vector3 b, Vector3 c)
-        {
-            Vector3 ab = b - a, ac = c - a, ap = p - a, bp = p - b, cp = p - c;
-            float d1 = Vector3.Dot(ab, ap), d2 = Vector3.Dot(ac, ap);
-            if (d1 <= 0f && d2 <= 0f)
-            {
-                return a;
-            }
-            float d3 = Vector3.Dot(ab, bp), d4 = Vector3.Dot(ac, bp);
-            if (d3 >= 0f && d4 <= d3)
-            {
-                return b;
-            }
-            float vc = d1 * d4 - d3 * d2;
-            if (vc <= 0f && d1 >= 0f && d3 <= 0f)
-            {
-                return a + ab * (d1 / (d1 - d3));
-            }
-            float d5 = Vector3.Dot(ab, cp), d6 = Vector3.Dot(ac, cp);
-            if (d6 >= 0f && d5 <= d6)
-            {
-                return c;
-            }
-            float vb = d5 * d2 - d1 * d6;
-            if (vb <= 0f && d2 >= 0f && d6 <= 0f)
-            {
-                return a + ac * (d2 / (d2 - d6));
-            }
-            float va = d3 * d6 - d5 * d4;
-            if (va <= 0f && d4 - d3 >= 0f && d5 - d6 >= 0f)
-            {
-                return b + (c - b) * ((d4 - d3) / (d4 - d3 + d5 - d6));
-            }
-            float den = 1f / (va + vb + vc);
-            return a + ab * (vb * den) + ac * (vc * den);
-        }
-
-        internal override bool Box(out Vector3 min, out Vector3 max)
-        {
-            min = max = Vector3.zero;
-            Vector3[] w = sharedMesh == null ? new Vector3[0] : World();
-            if (w.Length == 0)
-            {
-                return false;
-            }
-            min = max = w[0];
-            foreach (Vector3 v in w)
-            {
-                min = new Vector3(Math.Min(min.x, v.x), Math.Min(min.y, v.y), Math.Min(min.z, v.z));
-                max = new Vector3(Math.Max(max.x, v.x), Math.Max(max.y, v.y), Math.Max(max.z, v.z));
-            }
-            return true;
-        }
-
-        internal override bool Ray(Vector3 origin, Vector3 dir, float maxDistance, out float distance, out Vector3 normal)
-        {
-            distance = maxDistance;
-            normal = Vector3.zero;
-            Vector3[] w = World();
-            int[] tri = sharedMesh.triangles;
-            bool hit = false;
-            for (int i = 0; i + 2 < tri.Length; i += 3)
-            {
-                Vector3 a = w[tri[i]], e1 = w[tri[i + 1]] - a, e2 = w[tri[i + 2]] - a, p = Vector3.Cross(dir, e2);
-                float det = Vector3.Dot(e1, p);
-                if (det <= 1e-12f)
-                {
-                    continue;
-                }
-                Vector3 s = origin - a, q = Vector3.Cross(s, e1);
-                float u = Vector3.Dot(s, p) / det, v = Vector3.Dot(dir, q) / det, t = Vector3.Dot(e2, q) / det;
-                if (u < 0f || v < 0f || u + v > 1f || t < 0f || t > distance)
-                {
-                    continue;
-                }
-                distance = t;
-                normal = Vector3.Cross(e1, e2).normalized;
-                hit = true;
-            }
-            return hit;
-        }
-
-        internal override bool Touch(Vector3 center, float radius, out Vector3 point, out Vector3 normal)
-        {
-            point = Nearest(center, out bool inside, out normal);
-            Vector3 v = center - point;
-            float d = v.magnitude;
-            if (d > 1e-6f && !inside)
-            {
-                normal = v / d;
-            }
-            return inside || d <= radius;
-        }
     }
 
     public class TerrainCollider : Collider
@@ -591,19 +487,6 @@ namespace UnityEngine
             float d = (center.y - t.WorldHeight(center.x, center.z)) * normal.y;
             point = center - normal * d;
             return d <= radius;
-        }
-
-        internal bool Below(MeshCollider mesh)
-        {
-            Box(out Vector3 min, out Vector3 max);
-            foreach (Vector3 v in mesh.World())
-            {
-                if (v.x >= min.x && v.x <= max.x && v.z >= min.z && v.z <= max.z && v.y <= terrain.WorldHeight(v.x, v.z))
-                {
-                    return true;
-                }
-            }
-            return false;
         }
     }
 
@@ -698,6 +581,17 @@ namespace UnityEngine
             else
             {
                 atOnce += value;
+            }
+        }
+
+        // Moves the body out of a solid collider along its normal and takes away the velocity that goes into it.
+        internal void PushOut(Vector3 normal, float depth)
+        {
+            transform.position += normal * depth;
+            float into = Vector3.Dot(velocity, normal);
+            if (into < 0f)
+            {
+                velocity -= normal * into;
             }
         }
 
