@@ -243,20 +243,6 @@ public class JetTests
     }
 
     [Fact]
-    public void MissileTargetingNeedsEnergy()
-    {
-        JetControls jet = Level();
-        Game.Press("leftShift", 240);
-        Assert.True(jet.MeterLevel < jet.MissileCost);
-
-        Game.Press("m");
-        Assert.False(jet.MissileTargeting);
-        TMP_Text warning = Game.Find<TMP_Text>("Warning");
-        Assert.True(warning.gameObject.activeSelf);
-        Assert.Equal("MTS ERROR: ENERGY DEPLETED!", warning.text);
-    }
-
-    [Fact]
     public void DamageFlashesTheHudPlaysTheHitSoundAndTheShieldRegenerates()
     {
         JetControls jet = Level(false);

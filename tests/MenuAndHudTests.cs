@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -330,7 +329,6 @@ public class MenuAndHudTests
     [Fact]
     public void MouseSteersPitchOnlyUnderKeyboardAndMouseAndInvertYFlipsIt()
     {
-        typeof(InputManager).GetField("setUp", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         Game.StartLevel();
         JetControls jet = Game.Find<JetControls>();
         jet.SetInvulnerable(true);

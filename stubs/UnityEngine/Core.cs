@@ -120,14 +120,6 @@ namespace UnityEngine
             return name + " (" + GetType().Name + ")";
         }
 
-        public static void Destroy(Object obj)
-        {
-            if (obj != null && !Engine.destroyQueue.Contains(obj))
-            {
-                Engine.destroyQueue.Add(obj);
-            }
-        }
-
         public static void DestroyImmediate(Object obj)
         {
             Engine.DestroyNow(obj);
@@ -499,11 +491,7 @@ namespace UnityEngine
             set => rotation = Quaternion.FromToRotation(up, value) * rotation;
         }
 
-        public Vector3 right
-        {
-            get => rotation * Vector3.right;
-            set => rotation = Quaternion.FromToRotation(right, value) * rotation;
-        }
+        public Vector3 right => rotation * Vector3.right;
 
         public Vector3 TransformPoint(Vector3 point)
         {
@@ -553,7 +541,6 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Component> components = new List<Component>();
-        internal static readonly List<Object> destroyQueue = new List<Object>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly SceneData dontDestroyScene = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1, built = true, loaded = true };
         internal static readonly SceneData prefabScene = new SceneData { name = "Prefabs", buildIndex = -1 };
@@ -908,16 +895,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void FlushDestroys()
-        {
-            while (destroyQueue.Count > 0)
-            {
-                Object obj = destroyQueue[0];
-                destroyQueue.RemoveAt(0);
-                DestroyNow(obj);
-            }
-        }
-
         internal static void ActivateScene(SceneData scene)
         {
             scene.built = true;
@@ -942,7 +919,6 @@ namespace UnityEngine
             }
             objects.Clear();
             components.Clear();
-            destroyQueue.Clear();
             coroutines.Clear();
             dontDestroyScene.loaded = true;
             activeScene = new SceneData { name = "Untitled", built = true, loaded = true };

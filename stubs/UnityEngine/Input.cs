@@ -145,7 +145,6 @@ namespace UnityEngine.InputSystem
         public string name { get; internal set; } = "";
         public string path { get; internal set; } = "";
         public string groups { get; internal set; } = "";
-        public string processors { get; private set; } = "";
         public bool isComposite { get; internal set; }
         internal List<InputBinding> parts = new List<InputBinding>();
         private readonly List<(string name, Dictionary<string, float> args)> steps = new List<(string, Dictionary<string, float>)>();
@@ -162,7 +161,6 @@ namespace UnityEngine.InputSystem
             {
                 return this;
             }
-            processors = processors.Length == 0 ? processor : processors + "," + processor;
             int depth = 0, start = 0;
             for (int i = 0; i <= processor.Length; i++)
             {

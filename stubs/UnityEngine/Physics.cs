@@ -539,7 +539,6 @@ namespace UnityEngine
 
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
-        public float mass { get; set; } = 1f;
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
 
@@ -566,17 +565,10 @@ namespace UnityEngine
 
         void Add(ref Vector3 perSecond, ref Vector3 atOnce, Vector3 value, ForceMode mode)
         {
-            if (mode == ForceMode.Force)
-            {
-                perSecond += value / mass;
-            }
-            else if (mode == ForceMode.Acceleration)
+            // Every body weighs 1, so a force is an acceleration and an impulse a change of velocity.
+            if (mode == ForceMode.Force || mode == ForceMode.Acceleration)
             {
                 perSecond += value;
-            }
-            else if (mode == ForceMode.Impulse)
-            {
-                atOnce += value / mass;
             }
             else
             {
