@@ -6,6 +6,7 @@ using System.Text;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.VFX;
 
 public static class Program
 {
@@ -46,13 +47,13 @@ public static class Program
                 break;
             case "ui":
                 int split = rest.LastIndexOf(' ');
-                SetControl(rest.Substring(0, split), rest.Substring(split + 1));
+                Host.UserEvent(rest, () => SetControl(rest.Substring(0, split), rest.Substring(split + 1)));
                 break;
             case "click":
                 Button button = GameObject.Find(rest)?.GetComponent<Button>();
                 if (button != null)
                 {
-                    button.onClick.Invoke();
+                    Host.UserEvent(rest, button.onClick.Invoke);
                 }
                 break;
             case "":
@@ -100,11 +101,19 @@ public static class Program
                 ?? go.GetComponent<Slider>()?.value.ToString("0.##", CultureInfo.InvariantCulture)
                 ?? go.GetComponent<Toggle>()?.isOn.ToString()
                 ?? Dropdown(go.GetComponent<Dropdown>())
-                ?? go.GetComponent<InputField>()?.text;
+                ?? go.GetComponent<InputField>()?.text
+                ?? Picture(go.GetComponent<Image>())
+                ?? Effect(go.GetComponent<VisualEffect>())
+                ?? (go.GetComponent<ParticleSystem>() is ParticleSystem particles ? (particles.isPlaying ? "playing" : "stopped") : null);
             if (value != null)
             {
                 screen.AppendLine("  " + go.name + ": " + value);
             }
+        }
+        Camera camera = Camera.main;
+        if (camera != null)
+        {
+            screen.AppendLine("  " + camera.name + " at " + camera.transform.position.ToString() + " field of view " + camera.fieldOfView.ToString("0.#", CultureInfo.InvariantCulture));
         }
         foreach (GameObject go in shown)
         {
@@ -115,7 +124,28 @@ public static class Program
                     + (shootable != null ? " health " + shootable.Health + "/" + shootable.MaxHealth : ""));
             }
         }
+        if (Host.Sounds.Count > 0)
+        {
+            screen.AppendLine("  sounds: " + string.Join(", ", Host.Sounds.Select(clip => clip.name)));
+            Host.Sounds.Clear();
+        }
         return screen.ToString();
+    }
+
+    private static string Picture(Image image)
+    {
+        return image != null && image.enabled && image.sprite != null ? image.sprite.name : null;
+    }
+
+    private static string Effect(VisualEffect effect)
+    {
+        if (effect == null || !effect.enabled)
+        {
+            return null;
+        }
+        string[] shown = Host.Values(effect).Select(v => v.Key + " " + v.Value.ToString("0.##", CultureInfo.InvariantCulture))
+            .Concat(effect.isPlaying ? new[] { "playing" } : new string[0]).ToArray();
+        return shown.Length == 0 ? null : string.Join(", ", shown);
     }
 
     private static string Dropdown(Dropdown dropdown)

@@ -373,7 +373,7 @@ public class MenuAndHudTests
         Game.Key("escape", false);
         Host.Frame();
         Game.Key("escape", true);
-        Host.Frame();
+        Host.Frames(2);
         Assert.Equal(new[] { "Level" }, Host.LoadedScenes);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal("Gameplay", Map);
@@ -395,6 +395,7 @@ public class MenuAndHudTests
         Program.Run("click Restart Button");
         Host.Frame();
         Assert.Equal(new[] { "Level" }, Host.LoadedScenes);
+        Assert.All(Host.SceneObjects.Where(go => go.activeInHierarchy).Select(go => go.GetComponent<Shootable>()).Where(s => s != null), s => Assert.Equal(s.MaxHealth, s.Health));
         Assert.Equal(1f, Time.timeScale);
         Assert.Single(Host.SceneObjects, go => go.GetComponent<InputManager>() != null);
         Assert.Equal("Gameplay", Map);

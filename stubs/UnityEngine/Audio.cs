@@ -34,6 +34,7 @@ namespace UnityEngine
             {
                 isPlaying = true;
                 played.Add(clip);
+                Host.Sounds.Add(clip);
             }
         }
 
@@ -42,6 +43,7 @@ namespace UnityEngine
             if (clip != null)
             {
                 played.Add(clip);
+                Host.Sounds.Add(clip);
             }
         }
     }

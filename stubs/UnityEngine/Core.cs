@@ -583,10 +583,15 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                errorCount++;
-                Exception inner = e.InnerException;
-                Console.Error.WriteLine("Exception in " + c.GetType().Name + "." + name + ": " + inner.GetType().Name + ": " + inner.Message + " " + inner.StackTrace?.Split('\n')[0].Trim());
+                Report(c.GetType().Name + "." + name, e.InnerException);
             }
+        }
+
+        // A script's exception is logged in one line and the game goes on.
+        internal static void Report(string where, Exception e)
+        {
+            errorCount++;
+            Console.Error.WriteLine("Exception in " + where + ": " + e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n')[0].Trim());
         }
 
         internal static void Send(GameObject go, string name, params object[] args)

@@ -24,7 +24,7 @@ namespace UnityEngine.VFX
 {
     public class VisualEffect : Behaviour
     {
-        private Dictionary<string, float> floats = new Dictionary<string, float>();
+        internal readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 
         public bool isPlaying { get; private set; }
         public int playCount { get; private set; }
