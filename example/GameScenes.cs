@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
+using UnityEngine.InputSystem.UI;
 using UnityEngine.UI;
 using UnityEngine.VFX;
 
@@ -287,10 +288,12 @@ public static partial class GameScenes
     {
         GameObject canvas = MakeUI("Options Canvas", null, 0, 0, 1920, 1080);
         canvas.AddComponent<Canvas>();
+        canvas.AddComponent<GraphicRaycaster>();
         Transform root = canvas.transform;
         GameObject menuObject = Make("Settings Menu");
         SceneLoader loader = menuObject.AddComponent<SceneLoader>();
         EventSystem events = Make("Options Event System").AddComponent<EventSystem>();
+        events.gameObject.AddComponent<InputSystemUIInputModule>();
 
         GameObject settingsPanel = MakeUI("Settings Panel", root);
         Dropdown resolution = MakeUI("Resolution Dropdown", settingsPanel.transform, 0, 100).AddComponent<Dropdown>();

@@ -46,14 +46,14 @@ public static class Program
                 Host.SetControl("<Mouse>/" + args[0], float.Parse(args[1], CultureInfo.InvariantCulture));
                 break;
             case "ui":
-                int split = rest.LastIndexOf(' ');
-                Host.UserEvent(rest, () => SetControl(rest.Substring(0, split), rest.Substring(split + 1)));
+                int split = Math.Max(rest.LastIndexOf(' '), 0);
+                SetControl(rest.Substring(0, split), rest.Substring(split).Trim());
                 break;
             case "click":
                 Button button = GameObject.Find(rest)?.GetComponent<Button>();
                 if (button != null)
                 {
-                    Host.UserEvent(rest, button.onClick.Invoke);
+                    Host.UserEvent(button.gameObject, button.onClick.Invoke);
                 }
                 break;
             case "":
@@ -71,23 +71,27 @@ public static class Program
         if (go == null)
         {
             Console.WriteLine("No active control named " + name);
+            return;
         }
-        else if (go.GetComponent<Slider>() is Slider slider)
+        Host.UserEvent(go, () =>
         {
-            slider.value = float.Parse(value, CultureInfo.InvariantCulture);
-        }
-        else if (go.GetComponent<Dropdown>() is Dropdown dropdown)
-        {
-            dropdown.value = int.Parse(value);
-        }
-        else if (go.GetComponent<Toggle>() is Toggle toggle)
-        {
-            toggle.isOn = value != "0";
-        }
-        else if (go.GetComponent<InputField>() is InputField field)
-        {
-            field.SubmitEdit(value);
-        }
+            if (go.GetComponent<Slider>() is Slider slider)
+            {
+                slider.value = float.Parse(value, CultureInfo.InvariantCulture);
+            }
+            else if (go.GetComponent<Dropdown>() is Dropdown dropdown)
+            {
+                dropdown.value = int.Parse(value);
+            }
+            else if (go.GetComponent<Toggle>() is Toggle toggle)
+            {
+                toggle.isOn = value != "0";
+            }
+            else if (go.GetComponent<InputField>() is InputField field)
+            {
+                field.SubmitEdit(value);
+            }
+        });
     }
 
     public static string PrintScreen()

@@ -134,6 +134,21 @@ public class EnemyTests
         Assert.Equal(6, Host.SceneObjects.Count(g => g.name == "Shot(Clone)"));
         Assert.Equal(2, Active("Shot").Count(s => s.transform.position.x == 0));
         Assert.Equal(0, Host.ErrorCount);
+
+        // a pooled shot stopped by a hit lives its whole lifetime when handed out again
+        Pooler pool = null;
+        Scene(() =>
+        {
+            pool = MakePooler("Shot Pooler", Shot("Pooled Shot", 60f, 1f), 1);
+            Ball("Wall", V(0, 0, 30), 2, GroundLayer);
+        });
+        GameObject pooled = pool.Get();
+        Host.Frames(30);
+        Assert.False(pooled.activeSelf);
+        Assert.Same(pooled, pool.Get());
+        pooled.transform.position = V(0, 50, 0);
+        Host.Frames(50);
+        Assert.True(pooled.activeSelf);
     }
 
     [Fact]
@@ -231,6 +246,9 @@ public class EnemyTests
         Assert.True(misser.gameObject.activeSelf && Vector3.Distance(misser.transform.position, V(0, 20, 35)) < 6.1f);
         Host.Frames(40);
         Assert.False(misser.gameObject.activeSelf);
+        misser.gameObject.SetActive(true);
+        Host.Frame();
+        Assert.True(misser.gameObject.activeSelf);
         Assert.Equal(0, Host.ErrorCount);
     }
 
@@ -297,6 +315,10 @@ public class EnemyTests
             Host.Frame(0.02f);
             Assert.False(particles.isPlaying);
         }
+        GameObject.Find("Ground").transform.position = V(-50, 5, -50);
+        jet.position = V(0, 7, 0);
+        Host.Frame(0.02f);
+        Near(V(6, 5, 0), particles.transform.position);
         Assert.Equal(0, Host.ErrorCount);
     }
 }

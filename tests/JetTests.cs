@@ -222,6 +222,7 @@ public class JetTests
         JetControls jet = Game.Find<JetControls>();
         TestShootable target = Game.Find<TestShootable>("Target");
         Host.SetField(target, "maxHealth", 50);
+        Host.SetField(jet, "startMeter", 0.5f);
         jet.SetInvulnerable(true);
         Host.Frames(5);
 
@@ -232,13 +233,22 @@ public class JetTests
 
         Game.Press("m");
         Assert.False(jet.MissileTargeting);
-        Assert.Equal(0.75f, jet.MeterLevel, 3);
+        Assert.Equal(0.25f, jet.MeterLevel, 3);
         Assert.DoesNotContain(Host.SceneObjects, o => o.name == "Missile Reticle(Clone)" && o.activeSelf);
         GameObject missile = Host.SceneObjects.Single(o => o.name == "Missile(Clone)" && o.activeSelf);
 
         Host.Frames(240);
         Assert.False(missile.activeSelf);
         Assert.Equal(40f, target.Health);
+
+        // one sweep over four targets locks only what the meter left pays for
+        Transform nose = jet.transform;
+        for (int i = 0; i < 3; i++)
+        {
+            Object.Instantiate(target.gameObject, nose.position + Quaternion.AngleAxis(i * 90f, nose.forward) * Quaternion.AngleAxis(20f / 3f, nose.right) * nose.forward * 150f, Quaternion.identity);
+        }
+        Game.Press("m");
+        Assert.Equal(1f, jet.PotentialMissilesUsed);
         Assert.Equal(0, Host.ErrorCount);
     }
 

@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -61,6 +63,12 @@ public class MenuAndHudTests
         Assert.True(Shown("Warning"));
         Host.Frames(6);
         Assert.False(Shown("Warning"));
+
+        // an empty energy meter leaves the missile usage meter at zero
+        Game.Key("leftShift", true);
+        Host.Frames(120);
+        Assert.Equal(0, Blip("Energy Meter"));
+        Assert.Equal(0f, Game.Find<BlipMeter>("Missile Usage Meter").Value);
         Assert.Equal(0, Host.ErrorCount);
     }
 
@@ -352,6 +360,44 @@ public class MenuAndHudTests
         Host.SetControl("<Mouse>/position/y", 1080);
         Host.Frames(40);
         Assert.True(jet.transform.forward.y > y + 0.1f);
+        Assert.Equal(0, Host.ErrorCount);
+    }
+
+    [Fact]
+    public void MouseBindingsFitAScreenWithHalfPixelsUnderACommaDecimalCulture()
+    {
+        FieldInfo setUp = typeof(InputManager).GetField("setUp", BindingFlags.NonPublic | BindingFlags.Static);
+        object wasSetUp = setUp.GetValue(null);
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        float pitch = 0f;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            setUp.SetValue(null, false);
+            Game.Reset();
+            Screen.SetResolution(1600, 900, true);
+            Host.RegisterScene("T", () =>
+            {
+                GameScenes.Make("Main Camera").AddComponent<Camera>().tag = "MainCamera";
+                GameObject manager = GameScenes.Make("Input Manager");
+                manager.AddComponent<InputManager>();
+                manager.GetComponent<PlayerInput>().actions = InputActionAsset.FromJson(System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Controls.inputactions")));
+            });
+            Host.LoadScene("T");
+            Input.SetupMouseControls(Camera.main);
+            Input.SetScheme("Keyboard & Mouse");
+            Input.SetActionMap("Gameplay");
+            Input.onPitch = (_, value) => pitch = value.Get<float>();
+            Host.SetControl("<Mouse>/position/y", 850);
+            Host.Frame();
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+            setUp.SetValue(null, wasSetUp);
+        }
+        // 400 px above the centre of 900 is past the 337.5 px that steer fully
+        Assert.Equal(1f, pitch);
         Assert.Equal(0, Host.ErrorCount);
     }
 

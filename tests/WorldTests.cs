@@ -36,7 +36,7 @@ public class WorldTests
             near = Make("Near", null, V(1050, 0, 0)).AddComponent<SpawnPoint>();
             good = Make("Good", null, V(1500, 0, 0)).AddComponent<SpawnPoint>();
             far = Make("Far", null, V(-500, 0, 0)).AddComponent<SpawnPoint>();
-            GameObject wisp = Host.MakePrefab("Wisp", p => Add<TestShootable>(p, "maxHealth", 1, "type", EnemyType.wisp));
+            GameObject wisp = Host.MakePrefab("Wisp", p => Add<TestShootable>(p, "maxHealth", 2, "type", EnemyType.wisp));
             Add<EnemySpawner>(Make("Spawner"), "minSpawnDistance", 100f, "maxSpawnDistance", 1000f, "spawnTime", 100f,
                 "minEnemiesActive", 2, "enemyPooler", MakePooler("Wisp Pooler", wisp, 3), "type", EnemyType.wisp);
         });
@@ -49,11 +49,31 @@ public class WorldTests
         Assert.Equal(2, Count(EnemyType.wisp));
         Assert.All(wisps, w => Assert.Equal(good.transform.position, w.transform.position));
 
-        wisps[0].GetComponent<TestShootable>().OnShot(Vector3.zero);
+        TestShootable first = wisps[0].GetComponent<TestShootable>();
+        first.OnShot(Vector3.zero);
+        first.OnShot(Vector3.zero);
         Assert.Equal(1, Count(EnemyType.wisp));
         Host.Frames(220);
         Assert.Equal(2, Active("Wisp").Count);
+        // the shot-down wisp is handed out again at full health
+        first.OnShot(Vector3.zero);
+        Assert.True(first.gameObject.activeSelf);
         Assert.Equal(0, Host.ErrorCount);
+    }
+
+    [Fact]
+    public void ASpawnPointBuiltBeforeTheScenesGameInfoStaysRegisteredWithIt()
+    {
+        GameObject point = null;
+        GameInfo info = null;
+        Scene(() =>
+        {
+            point = Make("Point");
+            point.AddComponent<SpawnPoint>();
+            info = Make("Game Info").AddComponent<GameInfo>();
+        });
+        Assert.Same(info, Singleton<GameInfo>.Instance);
+        Assert.Equal(new[] { point }, info.GetEnemySpawnPoints());
     }
 
     [Fact]
@@ -135,7 +155,7 @@ public class WorldTests
                 parts[i] = Add<BossPart>(Make("Part " + i, body.transform), "maxHealth", 1, "boss", kaiju);
             }
             Set(kaiju, "phase2Threshold", 0.8f, "phase3Threshold", 0.5f, "arena", arena, "phase1MoveSpeed", 10f, "phase2MoveSpeed", 20f,
-                "phase3MoveSpeed", 30f, "wanderSphereDist", 20f, "wanderSphereRadius", 10f, "wanderRate", 0.3f, "maxAccel", 20f,
+                "phase3MoveSpeed", 30f, "maxTurnSpeed", 2f, "wanderSphereDist", 20f, "wanderSphereRadius", 10f, "wanderRate", 0.3f, "maxAccel", 20f,
                 "laserSource", laser, "missileLaunchers", new[] { launcher });
         });
         float farthest = 0;
@@ -146,6 +166,11 @@ public class WorldTests
         }
         Assert.InRange(farthest, 20f, 75f);
         Assert.False(laser.enabled || launcher.enabled);
+        // heading 355 toward a course of about 6 turns the short way, across north
+        kaiju.transform.rotation = Quaternion.Euler(0, 355, 0);
+        Host.SetField(kaiju, "velocity", V(1, 0, 10));
+        Host.Frame();
+        Assert.Equal(357f, kaiju.transform.eulerAngles.y, 1);
 
         parts[0].OnShot(Vector3.zero);
         Assert.True(laser.enabled);

@@ -135,7 +135,10 @@ public class SettingsMenu : MonoBehaviour
 
     public void SetFov(string f)
     {
-        float v = float.Parse(f);
+        if (!float.TryParse(f, out float v))
+        {
+            v = Singleton<PlayerSettings>.Instance.FOV;
+        }
         if (v < 90f)
         {
             v = 90f;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 // Any useful functions that don't quite fit into a MonoBehaviour.
@@ -14,8 +15,8 @@ public static class Utilities
 
     public static string TruncateToStr(float input, int decimalPlaces = 0)
     {
-        string[] splitString = input.ToString().Split('.');
-        if (splitString.Length == 1)
+        string[] splitString = input.ToString(CultureInfo.InvariantCulture).Split('.');
+        if (splitString.Length == 1 || decimalPlaces == 0)
         {
             return splitString[0];
         }

@@ -30,11 +30,13 @@ public class WingtipTrigger : MonoBehaviour
         inCollider = true;
         if (other is TerrainCollider)
         {
-            float groundHeight = other.GetComponent<Terrain>().SampleHeight(transform.position);
+            float groundHeight = other.GetComponent<Terrain>().SampleHeight(transform.position) + other.transform.position.y;
             Vector3 closestPoint = new Vector3(transform.position.x, groundHeight, transform.position.z);
             particles.transform.position = closestPoint;
-            Physics.Raycast(transform.position, closestPoint - transform.position, out RaycastHit hit, radius);
-            particles.transform.up = Vector3.Lerp(hit.normal, -transform.forward, 0.2f);
+            if (Physics.Raycast(transform.position, closestPoint - transform.position, out RaycastHit hit, radius))
+            {
+                particles.transform.up = Vector3.Lerp(hit.normal, -transform.forward, 0.2f);
+            }
 
 
         }
@@ -45,9 +47,11 @@ public class WingtipTrigger : MonoBehaviour
             {
                 return;
             }
-            Physics.Raycast(transform.position, closestPoint - transform.position, out RaycastHit hit, radius);
-            particles.transform.position = hit.point;
-            particles.transform.up = Vector3.Lerp(hit.normal, -transform.forward, 0.2f);
+            if (Physics.Raycast(transform.position, closestPoint - transform.position, out RaycastHit hit, radius))
+            {
+                particles.transform.position = hit.point;
+                particles.transform.up = Vector3.Lerp(hit.normal, -transform.forward, 0.2f);
+            }
         }
         
 

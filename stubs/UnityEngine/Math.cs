@@ -406,9 +406,10 @@ namespace UnityEngine
         public static float Clamp01(float v) => Clamp(v, 0, 1);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 
-        public static float LerpAngle(float a, float b, float t)
+        // The shortest turn from one angle to another, in (-180, 180].
+        public static float DeltaAngle(float current, float target)
         {
-            float d = (b - a) % 360;
+            float d = (target - current) % 360;
             if (d < 0)
             {
                 d += 360;
@@ -417,7 +418,12 @@ namespace UnityEngine
             {
                 d -= 360;
             }
-            return a + d * Clamp01(t);
+            return d;
+        }
+
+        public static float LerpAngle(float a, float b, float t)
+        {
+            return a + DeltaAngle(a, b) * Clamp01(t);
         }
 
         internal static string Format(params float[] v)

@@ -69,6 +69,18 @@ namespace UnityEngine.EventSystems
             }
         }
     }
+
+    // What hands the user's pointer and keys to the event system; without one, no UI control gets the user's input.
+    public abstract class BaseInputModule : MonoBehaviour
+    {
+    }
+}
+
+namespace UnityEngine.InputSystem.UI
+{
+    public class InputSystemUIInputModule : UnityEngine.EventSystems.BaseInputModule
+    {
+    }
 }
 
 namespace UnityEngine.UI
@@ -86,6 +98,11 @@ namespace UnityEngine.UI
     }
 
     public class Canvas : Behaviour
+    {
+    }
+
+    // Finds the canvas's controls under the user's pointer; without one, the canvas's controls get no clicks.
+    public class GraphicRaycaster : MonoBehaviour
     {
     }
 

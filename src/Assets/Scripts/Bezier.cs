@@ -10,7 +10,7 @@ public static class BezierCurve
         if (n > 16)
         {
             Debug.Log("You have used more than 16 control points. The maximum control points allowed is 16.");
-            controlPoints.RemoveRange(16, controlPoints.Count - 16);
+            controlPoints = controlPoints.GetRange(0, 16);
             n = controlPoints.Count - 1;
         }
 

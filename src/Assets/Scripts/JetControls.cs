@@ -209,7 +209,7 @@ public class JetControls : MonoBehaviour
             }
 
             float currAngle = 0f;
-            float angleStep = 360 / missileRaycastsPerLevel;
+            float angleStep = 360f / missileRaycastsPerLevel;
             for (int j = 0; j < missileRaycastsPerLevel; j++)
             {
                 Gizmos.DrawLine(transform.position, Quaternion.AngleAxis(currAngle, transform.forward) * Quaternion.AngleAxis(Mathf.Lerp(0f, missileRaycastAngle, i / (float)missileRaycastLevels), transform.right) * transform.forward * maxRaycastDist + transform.position);
@@ -313,8 +313,8 @@ public class JetControls : MonoBehaviour
 
         if (collision.relativeVelocity.magnitude * collisionVelocityDamageMultiplier > ShieldHealth)
             TakeDamage(damage);
-
-        TakeDamage(damage);
+        else
+            TakeDamage(damage);
     }
 
     private void OnTriggerEnter(Collider other)
@@ -355,6 +355,7 @@ public class JetControls : MonoBehaviour
             // make sure the target is still there
             if (!target.gameObject.activeInHierarchy)
             {
+                lockOnTimer = 0;
                 target = null;
                 ThereIsNoTarget();
                 return;
@@ -526,7 +527,7 @@ public class JetControls : MonoBehaviour
                                     freeSlot = i;
                             }
 
-                            if (!hasTarget && freeSlot != -1)
+                            if (!hasTarget && freeSlot != -1 && PotentialMissilesUsed * missileMeterCost < MeterLevel)
                             {
                                 audioSource.PlayOneShot(missileTargetLockSound);
                                 missileTargets[freeSlot] = maybeShootable;
@@ -547,7 +548,7 @@ public class JetControls : MonoBehaviour
                     }
 
                     float currAngle = 0f;
-                    float angleStep = 360 / missileRaycastsPerLevel;
+                    float angleStep = 360f / missileRaycastsPerLevel;
                     for (int j = 0; j < missileRaycastsPerLevel; j++)
                     {
                         AddMissileTarget(transform.position, Quaternion.AngleAxis(currAngle, transform.forward) * Quaternion.AngleAxis(Mathf.Lerp(0f, missileRaycastAngle, i / (float)missileRaycastLevels), transform.right) * transform.forward, ref hitInfo, maxRaycastDist);

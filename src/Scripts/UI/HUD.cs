@@ -78,7 +78,7 @@ public sealed class HUD : HUDElement
         meterInfo.text = string.Format("Energy{0}%", Mathf.RoundToInt(Jet.MeterLevel * 100));
 
         // update potential missile usage indicator
-        missileGaugeLevel = Mathf.Lerp(missileGaugeLevel, (Jet.PotentialMissilesUsed * Jet.MissileCost) / energyMeter.Value, Time.deltaTime * 10f);
+        missileGaugeLevel = Mathf.Lerp(missileGaugeLevel, energyMeter.Value > 0f ? (Jet.PotentialMissilesUsed * Jet.MissileCost) / energyMeter.Value : 0f, Time.deltaTime * 10f);
         missileUsageMeter.Value = Mathf.Round(missileGaugeLevel * 100) / 100f;
 
         if (Jet.MissileTargeting)

@@ -28,8 +28,8 @@ public class Reticle : HUDElement
         if (screenPosition.z <= 0)
         {
             screenPosition.z = 0;
-            screenPosition.x = screenPosition.x < 0.5f ? 0 : 1;
-            screenPosition.y = screenPosition.y < 0.5f ? 0 : 1;
+            screenPosition.x = screenPosition.x < 0.5f ? 1 : 0;
+            screenPosition.y = screenPosition.y < 0.5f ? 1 : 0;
         }
 
         return new Vector2(screenPosition.x * canvas.sizeDelta.x, screenPosition.y * canvas.sizeDelta.y) - canvasPosOffset;

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.InputSystem;
 
@@ -112,7 +113,7 @@ public class InputManager : Singleton<InputManager>
             input.actions["Pitch"].AddBinding("<Pointer>/position/Y")
                 .WithGroup("Keyboard & Mouse")
                 // clamps it so that we can just move our mouse off the screen to not be flying stsill
-                .WithProcessor(string.Format("normalize(min={0},max={1},zero={2})", halfScreenH - halfScreenClamp * 0.75f, halfScreenH + halfScreenClamp * 0.75f, halfScreenH))
+                .WithProcessor(string.Format(CultureInfo.InvariantCulture, "normalize(min={0},max={1},zero={2})", halfScreenH - halfScreenClamp * 0.75f, halfScreenH + halfScreenClamp * 0.75f, halfScreenH))
                 // restricts it to -1 -> 1 for proper inversion
                 .WithProcessor("clamp(min=-1,max=1)")
                 // adds the deadzone so there's a rest position in the middle for not flying
@@ -122,7 +123,7 @@ public class InputManager : Singleton<InputManager>
             // yaw
             input.actions["Yaw"].AddBinding("<Pointer>/position/X")
                 .WithGroup("Keyboard & Mouse")
-                .WithProcessor(string.Format("normalize(min={0},max={1},zero={2})", halfScreenW - halfScreenClamp * 0.75f, halfScreenW + halfScreenClamp * 0.75f, halfScreenW))
+                .WithProcessor(string.Format(CultureInfo.InvariantCulture, "normalize(min={0},max={1},zero={2})", halfScreenW - halfScreenClamp * 0.75f, halfScreenW + halfScreenClamp * 0.75f, halfScreenW))
                 .WithProcessor("clamp(min=-1,max=1)")
                 .WithProcessor("axisdeadzone(min=.05,max=1)")
                 ;

@@ -4,6 +4,6 @@ public class LevelObjective : MonoBehaviour
 {
     private void OnDisable()
     {
-        FindObjectOfType<LevelObjectiveManager>().OnObjectiveDestroyed(this);
+        FindObjectOfType<LevelObjectiveManager>()?.OnObjectiveDestroyed(this);
     }
 }

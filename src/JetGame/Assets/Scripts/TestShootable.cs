@@ -23,6 +23,11 @@ public class TestShootable : Shootable
         health = maxHealth;
     }
 
+    void OnEnable()
+    {
+        health = maxHealth;
+    }
+
     public override void OnShot(Vector3 point, int damage = 1)
     {
         if (hitEffect != null)

@@ -21,6 +21,7 @@ public class DoorOpen : MonoBehaviour
         {
             transform.position = finalPosition;
             enabled = false;
+            return;
         }
 
         //Lerp from start to final with custom curve

@@ -22,6 +22,7 @@ public class EnemyProjectile : MonoBehaviour
 			rb = GetComponent<Rigidbody>();
 		}
 
+		timer = 0;
 		UpdateVelocity();
 	}
 

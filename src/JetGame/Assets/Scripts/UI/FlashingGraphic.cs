@@ -100,6 +100,7 @@ public class FlashingGraphic : MonoBehaviour
         }
 
         playing = false;
+        timer = 0;
         if(fade == FadeType.InOut || fade == FadeType.Out)
         {
             transitionToHiddenStartColor = graphic.color;

@@ -14,6 +14,11 @@ public class EnemyMissile : PlayerTracking
         timer = destroyAfter;
     }
 
+    private void OnEnable()
+    {
+        timer = destroyAfter;
+    }
+
     protected override void Update()
     {
         base.Update();

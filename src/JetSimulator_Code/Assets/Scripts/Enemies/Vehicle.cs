@@ -44,7 +44,7 @@ public class Vehicle : MonoBehaviour
 
         // finding the new y angle to rotate towards, and then clamping it between +-maxTurnSpeed so the vehicle doesn't snap towards it's target velocity
         targetRotation = Quaternion.LookRotation(direction, Vector3.up);
-        float newRotation = targetRotation.eulerAngles.y - transform.rotation.eulerAngles.y;
+        float newRotation = Mathf.DeltaAngle(transform.rotation.eulerAngles.y, targetRotation.eulerAngles.y);
         if (newRotation > maxTurnSpeed)
         {
             newRotation = maxTurnSpeed;

@@ -64,8 +64,8 @@ public class FollowCam : MonoBehaviour
         if (shakeTimer < shakeTime)
         {
             shakeTimer += Time.deltaTime;
-            shakeAngleAdd = (shakeVector * Mathf.Sin(Time.time * 60) + shakeVector2 * Mathf.Sin(Time.time * 25)) * screenShakeCurve.Evaluate(shakeTimer / shakeTime);
             transform.eulerAngles -= shakeAngleAdd;
+            shakeAngleAdd = (shakeVector * Mathf.Sin(Time.time * 60) + shakeVector2 * Mathf.Sin(Time.time * 25)) * screenShakeCurve.Evaluate(shakeTimer / shakeTime);
         } else
         {
             shakeAngleAdd = Vector3.zero;
