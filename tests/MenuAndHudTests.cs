@@ -366,6 +366,7 @@ public class MenuAndHudTests
     [Fact]
     public void MouseBindingsFitAScreenWithHalfPixelsUnderACommaDecimalCulture()
     {
+        // the bindings are added once per process: set them up anew on a fresh asset, leaving the Level's shared one as it is
         FieldInfo setUp = typeof(InputManager).GetField("setUp", BindingFlags.NonPublic | BindingFlags.Static);
         object wasSetUp = setUp.GetValue(null);
         CultureInfo culture = CultureInfo.CurrentCulture;
