@@ -96,8 +96,7 @@ public class SettingsMenu : MonoBehaviour
 
     public void SetVolume(float v)
     {
-        float d = v;
-        audioMixer.SetFloat("mainVolume", d);
+        audioMixer.SetFloat("mainVolume", v);
         Singleton<PlayerSettings>.Instance.volume = v;
         Singleton<PlayerSettings>.Instance.SaveData();
     }
@@ -120,8 +119,7 @@ public class SettingsMenu : MonoBehaviour
 
     public void SetFov(float f)
     {
-        int i = (int)f;
-        Singleton<PlayerSettings>.Instance.FOV = i;
+        Singleton<PlayerSettings>.Instance.FOV = (int)f;
         if (fovSlider)
         {
             fovSlider.value = Singleton<PlayerSettings>.Instance.FOV;

@@ -311,10 +311,7 @@ public class JetControls : MonoBehaviour
     {
         float damage = collision.relativeVelocity.magnitude * collisionVelocityDamageMultiplier;
 
-        if (collision.relativeVelocity.magnitude * collisionVelocityDamageMultiplier > ShieldHealth)
-            TakeDamage(damage);
-        else
-            TakeDamage(damage);
+        TakeDamage(damage);
     }
 
     private void OnTriggerEnter(Collider other)

@@ -55,9 +55,8 @@ public class Kaiju : Vehicle
         legs = new List<KaijuLeg>(GetComponentsInChildren<KaijuLeg>());
         foreach (KaijuLeg leg in legs)
         {
-            Behaviour script = leg;
-            script.enabled = false;
-            script.enabled = true;
+            leg.enabled = false;
+            leg.enabled = true;
         }
 
         maxHealth = 0;

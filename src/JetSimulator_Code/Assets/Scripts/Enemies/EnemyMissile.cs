@@ -37,7 +37,7 @@ public class EnemyMissile : PlayerTracking
         // we assume that missiles will move faster than the player 
         // so we only check for collisions in the direction they're actually moving (forward)
         RaycastHit hit = new RaycastHit();
-        if (Physics.Raycast(transform.position, transform.forward, out hit, currentSpeed * Time.fixedDeltaTime, (int)hits, QueryTriggerInteraction.Ignore)) {
+        if (Physics.Raycast(transform.position, transform.forward, out hit, currentSpeed * Time.fixedDeltaTime, hits, QueryTriggerInteraction.Ignore)) {
             transform.position = hit.point;
         }
         

@@ -28,7 +28,7 @@ public class TurretScript : MonoBehaviour
     protected virtual void Update()
     {
         Vector3 toPlayer = GetToPlayer();
-        bool losBlocked = Physics.Raycast(transform.position, toPlayer, toPlayer.magnitude, (int)blocksLineOfSight, QueryTriggerInteraction.Ignore);
+        bool losBlocked = Physics.Raycast(transform.position, toPlayer, toPlayer.magnitude, blocksLineOfSight, QueryTriggerInteraction.Ignore);
         if (isLockedOn)
         {
             if (!TestLockOn(losBlocked, toPlayer.magnitude)) {

@@ -29,7 +29,7 @@ public class WhispShooting : MonoBehaviour
     private void Update()
     {
         Vector3 toPlayer = Singleton<GameInfo>.Instance.v3PlayerPos - transform.position;
-        bool losBlocked = Physics.Raycast(transform.position, toPlayer, toPlayer.magnitude, (int)blocksLineOfSight, QueryTriggerInteraction.Ignore);
+        bool losBlocked = Physics.Raycast(transform.position, toPlayer, toPlayer.magnitude, blocksLineOfSight, QueryTriggerInteraction.Ignore);
         switch (state) {
             case WhispState.tracking:
                 // the whisp is using tracking movement until the player is in line of sight, and then brakes to not pass through obstacles
