@@ -162,7 +162,7 @@ public class JetTests
         Assert.InRange(Vector3.Distance(jet.AimPoint, target.transform.position), 9.9f, 10.1f);
         Host.Frames(30);
         Assert.Equal(GunLockStatus.LockedOn, jet.MainGunStatus);
-        int enemies = Singleton<GameInfo>.Instance.GetEnemiesActive(EnemyType.none);
+        int enemies = GameInfo.Instance.GetEnemiesActive(EnemyType.none);
 
         Game.Key("space", true);
         Host.Frames(20);
@@ -176,7 +176,7 @@ public class JetTests
         Assert.False(target.gameObject.activeSelf);
         Assert.Equal(target.transform.position, explosion.transform.position);
         Assert.Single(explosion.played);
-        Assert.Equal(enemies - 1, Singleton<GameInfo>.Instance.GetEnemiesActive(EnemyType.none));
+        Assert.Equal(enemies - 1, GameInfo.Instance.GetEnemiesActive(EnemyType.none));
         Assert.Equal(0, Host.ErrorCount);
     }
 

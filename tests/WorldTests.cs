@@ -20,7 +20,7 @@ public class WorldTests
 
     static Vector3 V(float x, float y, float z) => new Vector3(x, y, z);
 
-    static int Count(EnemyType type) => Singleton<GameInfo>.Instance.GetEnemiesActive(type);
+    static int Count(EnemyType type) => GameInfo.Instance.GetEnemiesActive(type);
 
     static Vector3 Min(Vector3[] v) => V(v.Min(p => p.x), v.Min(p => p.y), v.Min(p => p.z));
 
@@ -72,7 +72,7 @@ public class WorldTests
             point.AddComponent<SpawnPoint>();
             info = Make("Game Info").AddComponent<GameInfo>();
         });
-        Assert.Same(info, Singleton<GameInfo>.Instance);
+        Assert.Same(info, GameInfo.Instance);
         Assert.Equal(new[] { point }, info.GetEnemySpawnPoints());
     }
 
@@ -276,7 +276,7 @@ public class WorldTests
                     "maxDropChanceValue", 0f, "minDropChanceValue", 100f, "dropItemPoolerName", "Shield Cell Pooler");
             }
         });
-        GameInfo info = Singleton<GameInfo>.Instance;
+        GameInfo info = GameInfo.Instance;
         info.currentHealth = 1;
         info.currentMeter = 0;
         Host.Frame();

@@ -27,7 +27,7 @@ public class SettingsMenu : MonoBehaviour
 
     void Awake()
     {
-        Singleton<InputManager>.Instance.SetActionMap("Menu");
+        InputManager.Instance.SetActionMap("Menu");
 
         originalEventSystem = EventSystem.current;
         if (originalEventSystem != null)
@@ -40,20 +40,20 @@ public class SettingsMenu : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        Singleton<PlayerSettings>.Instance.LoadData();
+        PlayerSettings.Instance.LoadData();
 
-        Screen.SetResolution(Singleton<PlayerSettings>.Instance.screenWidth, Singleton<PlayerSettings>.Instance.screenHeight, Singleton<PlayerSettings>.Instance.isFullScreen);
-        SetVolume(Singleton<PlayerSettings>.Instance.volume);
-        SetFullScreen(Singleton<PlayerSettings>.Instance.isFullScreen);
-        SetFov(Singleton<PlayerSettings>.Instance.FOV);
+        Screen.SetResolution(PlayerSettings.Instance.screenWidth, PlayerSettings.Instance.screenHeight, PlayerSettings.Instance.isFullScreen);
+        SetVolume(PlayerSettings.Instance.volume);
+        SetFullScreen(PlayerSettings.Instance.isFullScreen);
+        SetFov(PlayerSettings.Instance.FOV);
 
         if (volumeSlider)
         {
-            volumeSlider.value = Singleton<PlayerSettings>.Instance.volume;
+            volumeSlider.value = PlayerSettings.Instance.volume;
         }
         if (fullscreenToggle)
         {
-            fullscreenToggle.isOn = Singleton<PlayerSettings>.Instance.isFullScreen;
+            fullscreenToggle.isOn = PlayerSettings.Instance.isFullScreen;
         }
         resolutions = Screen.resolutions;
 
@@ -77,7 +77,7 @@ public class SettingsMenu : MonoBehaviour
     }
     public void ExitMenu()
     {
-        Singleton<InputManager>.Instance.SetActionMap("Gameplay");
+        InputManager.Instance.SetActionMap("Gameplay");
         eventSystem.enabled = false;
 
         if (originalEventSystem != null)
@@ -97,45 +97,45 @@ public class SettingsMenu : MonoBehaviour
     public void SetVolume(float v)
     {
         audioMixer.SetFloat("mainVolume", v);
-        Singleton<PlayerSettings>.Instance.volume = v;
-        Singleton<PlayerSettings>.Instance.SaveData();
+        PlayerSettings.Instance.volume = v;
+        PlayerSettings.Instance.SaveData();
     }
 
     public void SetFullScreen(bool f)
     {
         Screen.fullScreen = f;
-        Singleton<PlayerSettings>.Instance.isFullScreen = f;
-        Singleton<PlayerSettings>.Instance.SaveData();
+        PlayerSettings.Instance.isFullScreen = f;
+        PlayerSettings.Instance.SaveData();
     }
 
     public void SetResolution(int resolutionIndex)
     {
         Resolution resolution = resolutions[resolutionIndex];
-        Singleton<PlayerSettings>.Instance.screenHeight = resolution.height;
-        Singleton<PlayerSettings>.Instance.screenWidth = resolution.width;
-        Singleton<PlayerSettings>.Instance.SaveData();
+        PlayerSettings.Instance.screenHeight = resolution.height;
+        PlayerSettings.Instance.screenWidth = resolution.width;
+        PlayerSettings.Instance.SaveData();
         Screen.SetResolution(resolution.width, resolution.height, Screen.fullScreen);
     }
 
     public void SetFov(float f)
     {
-        Singleton<PlayerSettings>.Instance.FOV = (int)f;
+        PlayerSettings.Instance.FOV = (int)f;
         if (fovSlider)
         {
-            fovSlider.value = Singleton<PlayerSettings>.Instance.FOV;
+            fovSlider.value = PlayerSettings.Instance.FOV;
         }
         if (fovText != null)
         {
-            fovText.text = Singleton<PlayerSettings>.Instance.FOV.ToString();
+            fovText.text = PlayerSettings.Instance.FOV.ToString();
         }
-        Singleton<PlayerSettings>.Instance.SaveData();
+        PlayerSettings.Instance.SaveData();
     }
 
     public void SetFov(string f)
     {
         if (!float.TryParse(f, out float v))
         {
-            v = Singleton<PlayerSettings>.Instance.FOV;
+            v = PlayerSettings.Instance.FOV;
         }
         if (v < 90f)
         {

@@ -223,26 +223,26 @@ public class JetControls : MonoBehaviour
     private void Awake()
     {
         // bind to events here
-        Singleton<InputManager>.Instance.onPitch = this.OnPitch;
-        Singleton<InputManager>.Instance.onYaw = this.OnYaw;
-        Singleton<InputManager>.Instance.onRoll = this.OnRoll;
-        Singleton<InputManager>.Instance.onThrottleUp = this.OnThrottleUp;
-        Singleton<InputManager>.Instance.onThrottleDown = this.OnThrottleDown;
-        Singleton<InputManager>.Instance.onBoost = this.OnBoost;
-        Singleton<InputManager>.Instance.onBrake = this.OnBrake;
-        Singleton<InputManager>.Instance.onShoot = this.OnShoot;
-        Singleton<InputManager>.Instance.onFireMissiles = this.OnFireMissiles;
-        Singleton<InputManager>.Instance.onPause = this.OnPause;
-        Singleton<InputManager>.Instance.onBack = this.OnBack;
+        InputManager.Instance.onPitch = this.OnPitch;
+        InputManager.Instance.onYaw = this.OnYaw;
+        InputManager.Instance.onRoll = this.OnRoll;
+        InputManager.Instance.onThrottleUp = this.OnThrottleUp;
+        InputManager.Instance.onThrottleDown = this.OnThrottleDown;
+        InputManager.Instance.onBoost = this.OnBoost;
+        InputManager.Instance.onBrake = this.OnBrake;
+        InputManager.Instance.onShoot = this.OnShoot;
+        InputManager.Instance.onFireMissiles = this.OnFireMissiles;
+        InputManager.Instance.onPause = this.OnPause;
+        InputManager.Instance.onBack = this.OnBack;
 
         // get updates on control scheme pref
         if (PlayerPrefs.HasKey("controlScheme"))
-            Singleton<InputManager>.Instance.SetScheme(PlayerPrefs.GetString("controlScheme"));
+            InputManager.Instance.SetScheme(PlayerPrefs.GetString("controlScheme"));
         else
-            Singleton<InputManager>.Instance.SetScheme("Keyboard");
+            InputManager.Instance.SetScheme("Keyboard");
         
-        Singleton<InputManager>.Instance.SetupMouseControls(Camera.main);
-        Singleton<InputManager>.Instance.SetActionMap("Gameplay");
+        InputManager.Instance.SetupMouseControls(Camera.main);
+        InputManager.Instance.SetActionMap("Gameplay");
     }
 
     /// <summary>
@@ -757,8 +757,8 @@ public class JetControls : MonoBehaviour
 
     private void UpdateSingleton()
     {
-        Singleton<GameInfo>.Instance.currentMeter = MeterLevel;
-        Singleton<GameInfo>.Instance.currentHealth = ShieldHealthNormalized;
+        GameInfo.Instance.currentMeter = MeterLevel;
+        GameInfo.Instance.currentHealth = ShieldHealthNormalized;
     }
 
     /// <summary>
@@ -845,11 +845,11 @@ public class JetControls : MonoBehaviour
     #region Events
     void OnPitch(string inputName, InputValue val)
     {
-        steering.x = val.Get<float>() * (Singleton<InputManager>.Instance.InvertY && Singleton<InputManager>.Instance.CurrentControlScheme == "Keyboard & Mouse" ? -1 : 1);
+        steering.x = val.Get<float>() * (InputManager.Instance.InvertY && InputManager.Instance.CurrentControlScheme == "Keyboard & Mouse" ? -1 : 1);
     }
     void OnYaw(string inputName, InputValue val)
     {
-        steering.y = val.Get<float>() * (Singleton<InputManager>.Instance.InvertX && Singleton<InputManager>.Instance.CurrentControlScheme == "Keyboard & Mouse" ? -1 : 1);
+        steering.y = val.Get<float>() * (InputManager.Instance.InvertX && InputManager.Instance.CurrentControlScheme == "Keyboard & Mouse" ? -1 : 1);
     }
     void OnRoll(string inputName, InputValue val)
     {
@@ -869,7 +869,7 @@ public class JetControls : MonoBehaviour
     }
     void OnBoost(string inputName, InputValue val)
     {
-        if (Singleton<InputManager>.Instance.ToggleBoost)
+        if (InputManager.Instance.ToggleBoost)
         {
             if (val.Get<float>() > 0)
                 boostingInput = !boostingInput;
@@ -882,7 +882,7 @@ public class JetControls : MonoBehaviour
     void OnBrake(string inputName, InputValue val)
     {
         // just use gravity and heavy wind resistance with VTOL
-        if (Singleton<InputManager>.Instance.ToggleBrake)
+        if (InputManager.Instance.ToggleBrake)
         {
             if (val.Get<float>() > 0)
                 brakingInput = !brakingInput;

@@ -131,7 +131,7 @@ public class Kaiju : Vehicle
                 break;
             case 1:
             case 2:
-                Vector3 playerPos = Singleton<GameInfo>.Instance.v3PlayerPos;
+                Vector3 playerPos = GameInfo.Instance.v3PlayerPos;
                 playerPos.y = position.y;
                 ApplyForce(SteeringBehaviors.Seek(this, playerPos));
                 break;

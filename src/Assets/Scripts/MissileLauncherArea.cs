@@ -61,7 +61,7 @@ public class MissileLauncherArea : MonoBehaviour
 
     private void Update()
     {
-        if(Vector3.Distance(Singleton<GameInfo>.Instance.v3PlayerPos, transform.position) < range)
+        if(Vector3.Distance(GameInfo.Instance.v3PlayerPos, transform.position) < range)
         {
             cooldownTimer += Time.deltaTime;
             if(cooldownTimer > cooldownTime)

@@ -36,11 +36,11 @@ public class PacketDrop : MonoBehaviour
 		//Get formula.
 		if (scaling == DropType.Health)
 		{
-			chance = GetOdds(Singleton<GameInfo>.Instance.currentHealth);
+			chance = GetOdds(GameInfo.Instance.currentHealth);
 		}
 		if (scaling == DropType.Meter)
 		{
-			chance = GetOdds(Singleton<GameInfo>.Instance.currentMeter);
+			chance = GetOdds(GameInfo.Instance.currentMeter);
 		}
 		if (Random.Range(1, 100f) <= chance || chance > 100)
 		{

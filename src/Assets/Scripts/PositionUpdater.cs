@@ -6,7 +6,7 @@ public class PositionUpdater : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        Singleton<GameInfo>.Instance.setPlayerPos(this.transform); 
+        GameInfo.Instance.setPlayerPos(this.transform); 
     }
 
 

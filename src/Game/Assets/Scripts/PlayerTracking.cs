@@ -24,7 +24,7 @@ public class PlayerTracking : MonoBehaviour
 
     protected virtual void Update()
     {
-        Vector3 v3DirectionToPlayer = (Singleton<GameInfo>.Instance.v3PlayerPos - transform.position)
+        Vector3 v3DirectionToPlayer = (GameInfo.Instance.v3PlayerPos - transform.position)
             .normalized;
 
         angleBetweenPlayerAndForward = Vector3.Angle(transform.forward, v3DirectionToPlayer);

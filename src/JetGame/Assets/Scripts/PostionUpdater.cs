@@ -5,7 +5,7 @@ public class PostionUpdater : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        Singleton<GameInfo>.Instance.setPlayerPos(this.GetComponent<Transform>());
+        GameInfo.Instance.setPlayerPos(this.GetComponent<Transform>());
     }
 
 

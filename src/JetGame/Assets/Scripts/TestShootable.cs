@@ -49,7 +49,7 @@ public class TestShootable : Shootable
 
         if (health <= 0)
         {
-            Singleton<GameInfo>.Instance.DecrementEnemiesActive(type);
+            GameInfo.Instance.DecrementEnemiesActive(type);
 
             if (explosion != null)
             {

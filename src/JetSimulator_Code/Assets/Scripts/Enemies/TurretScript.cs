@@ -66,7 +66,7 @@ public class TurretScript : MonoBehaviour
 
     protected Vector3 GetToPlayer()
     {
-        return Singleton<GameInfo>.Instance.v3PlayerPos - transform.position;
+        return GameInfo.Instance.v3PlayerPos - transform.position;
     }
 
 }

@@ -28,7 +28,7 @@ public class WhispShooting : MonoBehaviour
 
     private void Update()
     {
-        Vector3 toPlayer = Singleton<GameInfo>.Instance.v3PlayerPos - transform.position;
+        Vector3 toPlayer = GameInfo.Instance.v3PlayerPos - transform.position;
         bool losBlocked = Physics.Raycast(transform.position, toPlayer, toPlayer.magnitude, blocksLineOfSight, QueryTriggerInteraction.Ignore);
         switch (state) {
             case WhispState.tracking:
@@ -40,7 +40,7 @@ public class WhispShooting : MonoBehaviour
                 if (Vector3.Angle(transform.forward, toPlayer) <= viewAngle && toPlayer.magnitude <= range && !losBlocked)
                 {
                     pointer.SetPosition(0, transform.position);
-                    pointer.SetPosition(1, Singleton<GameInfo>.Instance.v3PlayerPos);
+                    pointer.SetPosition(1, GameInfo.Instance.v3PlayerPos);
                     pointer.enabled = true;
                     state = WhispState.lockOn;
                     timer = 0;
@@ -49,7 +49,7 @@ public class WhispShooting : MonoBehaviour
             case WhispState.lockOn:
                 // aiming the sight locker thing
                 pointer.SetPosition(0, transform.position);
-                pointer.SetPosition(1, Singleton<GameInfo>.Instance.v3PlayerPos);
+                pointer.SetPosition(1, GameInfo.Instance.v3PlayerPos);
 
                 // if the player escapes while locked on, the lock on resets to restart 
                 if (losBlocked)

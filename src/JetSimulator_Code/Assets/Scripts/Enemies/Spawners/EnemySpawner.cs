@@ -31,7 +31,7 @@ public class EnemySpawner : MonoBehaviour
     {
         timer += Time.deltaTime;
         bool keepSpawning = true;
-        while (Singleton<GameInfo>.Instance.GetEnemiesActive(type) < minEnemiesActive && minEnemiesActive != -1 && keepSpawning)
+        while (GameInfo.Instance.GetEnemiesActive(type) < minEnemiesActive && minEnemiesActive != -1 && keepSpawning)
         {
             keepSpawning = spawnEnemy();
         }
@@ -53,10 +53,10 @@ public class EnemySpawner : MonoBehaviour
 
     public bool spawnEnemy()
     {
-        Vector3 playerPos = Singleton<GameInfo>.Instance.v3PlayerPos;
+        Vector3 playerPos = GameInfo.Instance.v3PlayerPos;
         List<GameObject> availableSpawnPoints = new List<GameObject>();
 
-        foreach(GameObject currentPoint in Singleton<GameInfo>.Instance.GetEnemySpawnPoints())
+        foreach(GameObject currentPoint in GameInfo.Instance.GetEnemySpawnPoints())
         {
             Vector3 toPlayer = currentPoint.transform.position - playerPos;
             if (currentPoint.GetComponent<SpawnPoint>().CanSpawn && toPlayer.magnitude > minSpawnDistance && (toPlayer.magnitude < maxSpawnDistance || maxSpawnDistance < 0))
@@ -75,8 +75,8 @@ public class EnemySpawner : MonoBehaviour
             {
                 GameObject chosenSpawn = availableSpawnPoints[Random.Range(0, availableSpawnPoints.Count)];
                 inActiveEnemy.transform.position = chosenSpawn.transform.position;
-                Singleton<GameInfo>.Instance.makeEnemyActive(type);
-                chosenSpawn.GetComponent<SpawnPoint>().SetCoolDown(Singleton<GameInfo>.Instance.SpawnPointCooldown);
+                GameInfo.Instance.makeEnemyActive(type);
+                chosenSpawn.GetComponent<SpawnPoint>().SetCoolDown(GameInfo.Instance.SpawnPointCooldown);
             }
         }
         return inActiveEnemy != null;

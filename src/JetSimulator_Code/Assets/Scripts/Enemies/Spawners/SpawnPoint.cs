@@ -13,7 +13,7 @@ public class SpawnPoint : MonoBehaviour
 
     private void Awake()
     {
-        Singleton<GameInfo>.Instance.AddEnemySpawnPoint(gameObject);
+        GameInfo.Instance.AddEnemySpawnPoint(gameObject);
     }
 
     private void Update()
