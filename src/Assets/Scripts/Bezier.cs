@@ -55,11 +55,11 @@ public static class BezierCurve
 
     private static float Binomial(int n, int i)
     {
-        float candidate = Factorial[n];
+        float numerator = Factorial[n];
         float denominator_1 = Factorial[i];
         float denominator_2 = Factorial[n - i];
 
-        return candidate / (denominator_1 * denominator_2);
+        return numerator / (denominator_1 * denominator_2);
     }
 
     static float Bernstein(int n, int i, float t)

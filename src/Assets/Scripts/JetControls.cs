@@ -1075,8 +1075,8 @@ public class JetControls : MonoBehaviour
         // the force is then the perpendicular multiplied by the world magnitude of the local velocity (as it's more "stable")
         Vector3 lift = Vector3.Cross(liftVelocity.normalized, rightAxis) * force;
 
-        float liftDegrees = liftCoeff * liftCoeff;
-        Vector3 dragForce = (-liftVelocity.normalized) * lvMag * liftDegrees * inducedDrag * inducedDragCurve.Evaluate(Mathf.Max(0f, localVelocity.z));
+        float liftCoeffSquared = liftCoeff * liftCoeff;
+        Vector3 dragForce = (-liftVelocity.normalized) * lvMag * liftCoeffSquared * inducedDrag * inducedDragCurve.Evaluate(Mathf.Max(0f, localVelocity.z));
 
         return lift + dragForce;
     }

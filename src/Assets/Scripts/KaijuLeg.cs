@@ -156,11 +156,11 @@ public class KaijuLeg : MonoBehaviour
 
         for(int i = 0; i < segmentTransforms.Length && i < segmentLengths.Length; ++i)
         {
-            Transform transform = segmentTransforms[i];
-            if (transform == null)
+            Transform segmentTransform = segmentTransforms[i];
+            if (segmentTransform == null)
                 continue;
-            transform.position = leg[i].A;
-            transform.forward = leg[i].B - leg[i].A;
+            segmentTransform.position = leg[i].A;
+            segmentTransform.forward = leg[i].B - leg[i].A;
         }
     }
 }

@@ -52,7 +52,7 @@ public class PacketDrop : MonoBehaviour
 
 	private float GetOdds(float normalizedValue)
 	{
-		//Need to convert 0-100 to 0be1.
+		//Need to convert 0-100 to 0-1.
 		float normalizedChance = ((normalizedValue * (maxDropChanceValue - minDropChanceValue)
 			+ minDropChanceValue) / 100);
 		return Mathf.Lerp(minPercentDrop, maxPercentDrop, normalizedChance);

@@ -18,9 +18,9 @@ public class OnDestoryEnable : MonoBehaviour
         }
         if (objectToBeEnabled != null)
         {
-            foreach (GameObject script in objectToBeEnabled)
+            foreach (GameObject go in objectToBeEnabled)
             {
-                script.SetActive(true);
+                go.SetActive(true);
             }
         }
     }
